@@ -150,7 +150,7 @@ namespace Melradex.Software.Cad.ComponentManager
            {
                Components.Add(new ComponentDoc(component, System.Guid.NewGuid().ToString()));
            }
-           XmlFile = new FileInfo(Path.Combine(Path.GetFileNameWithoutExtension(components[0].Name), ".xml"));
+           XmlFile = new FileInfo(Path.ChangeExtension(components[0].Name, ".xml"));
            Version = LatestVersion;
            // The definition shares its Guid with the main template. That is why formats 1.0 and
            // later store it only on the TemplateFile element.

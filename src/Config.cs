@@ -57,7 +57,7 @@ namespace Melradex.Software.Cad.ComponentManager
 				}
 
 				throw new ApplicationException(
-					string.Format(Resources.Message_100, fileName));
+					string.Format(Resources.Message_100, FileName));
 			}
 		}
 

@@ -240,7 +240,7 @@ namespace Melradex.Software.Cad.ComponentManager
 					{
 						// Gives the size of one degree in radians, so degrees to None yields
 						// pi/180.
-						unit1ToMeter = (Math.PI / 180) / Math.Pow(10, unit1.Prefix.Exponent);
+						unit1ToMeter = (Math.PI / 180) * Math.Pow(10, unit1.Prefix.Exponent);
 					}
 					else if (unit1.Type.Equals(unitTypes["None"]))
 					{
@@ -249,7 +249,7 @@ namespace Melradex.Software.Cad.ComponentManager
 
 					if (unit2.Type.Equals(unitTypes["Degree"]))
 					{
-						unit2ToMeter = (Math.PI / 180) / Math.Pow(10, unit1.Prefix.Exponent);
+						unit2ToMeter = (Math.PI / 180) * Math.Pow(10, unit2.Prefix.Exponent);
 					}
 					else if (unit2.Type.Equals(unitTypes["None"]))
 					{
