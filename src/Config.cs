@@ -123,11 +123,10 @@ namespace Melradex.Software.Cad.ComponentManager
 				Directory.CreateDirectory(Path.GetDirectoryName(FileName));
 
 				XmlSerializer serializer = new XmlSerializer(typeof(Config));
-				FileStream file = new FileStream(FileName, FileMode.Create);
-
-				serializer.Serialize(file, this);
-
-				file.Close();
+				using (FileStream file = new FileStream(FileName, FileMode.Create))
+				{
+					serializer.Serialize(file, this);
+				}
 			}
 			catch (Exception ex)
 			{

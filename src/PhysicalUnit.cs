@@ -40,6 +40,9 @@ namespace Melradex.Software.Cad.ComponentManager
 				unitTypesReverse.Add(unit.Value.Sign, unit.Value);
 			}
 
+			// The double-quote style inch marker is read as inch.
+			unitTypesReverse.Add("''", unitTypes["Inch"]);
+
 			prefixTypes = new Dictionary<string, UnitPrefix>();
 			prefixTypes.Add("Nano", new UnitPrefix("Nano", "n", -9));
 			prefixTypes.Add("Mikro", new UnitPrefix("Mikro", "\u00B5", -6));
@@ -101,7 +104,7 @@ namespace Melradex.Software.Cad.ComponentManager
 			{
 				// Two-letter imperial signs are taken whole; any other two-letter text is read as
 				// prefix plus unit, so "mm" is milli-meter.
-				if (txt.Equals("in") || txt.Equals("ft") || txt.Equals("yd") || txt.Equals("''"))
+				if (txt.Equals("in") || txt.Equals("ft") || txt.Equals("yd") || txt.Equals("ml") || txt.Equals("''"))
 				{
 					ImperialUnit = true;
 					prefixSign = "";

@@ -42,6 +42,7 @@ namespace Melradex.Software.Cad.ComponentManager.Tests
 			Assert.Equal(25.4, Factor("in", "mm"), 9);
 			Assert.Equal(1000, Factor("m", "mm"), 9);
 			Assert.Equal(0.9144 / 0.3048, Factor("yd", "ft"), 9);
+			Assert.Equal(1609.344 / 0.9144, Factor("ml", "yd"), 9);
 			Assert.Equal(Math.PI / 180, Factor("\u00B0", ""), 12);
 			Assert.Equal(180 / Math.PI, Factor("", "\u00B0"), 9);
 
