@@ -8,7 +8,7 @@ namespace Melradex.Software.Cad.ComponentManager.Tests
 	using Xunit;
 
 	/// <summary>
-	/// Jobs 9 to 11: components, sheet metal and sorting.
+	/// Components, sheet metal and sorting.
 	/// </summary>
 	public class ComponentTests
 	{

@@ -9,7 +9,7 @@ namespace Melradex.Software.Cad.ComponentManager.Tests
 	using Xunit;
 
 	/// <summary>
-	/// Jobs 5 to 8: saving, loading and removing definitions, and their base units.
+	/// Saving, loading and removing definitions, and their base units.
 	/// </summary>
 	public class DefinitionTests
 	{

@@ -6,7 +6,7 @@ namespace Melradex.Software.Cad.ComponentManager.Tests
 	using Xunit;
 
 	/// <summary>
-	/// Jobs 12 to 14: natural order, the configuration and the version.
+	/// Natural order, the configuration and the version.
 	/// </summary>
 	public class SupportTests
 	{

@@ -10,7 +10,7 @@ namespace Melradex.Software.Cad.ComponentManager.Tests
 	using Xunit;
 
 	/// <summary>
-	/// Jobs 1 to 4: units, physical values, parameters and localised texts.
+	/// Units, physical values, parameters and localised texts.
 	/// </summary>
 	public class ValueTests
 	{
