@@ -149,11 +149,7 @@ namespace Melradex.Software.Cad.ComponentManager
 			Config config = MelradexConfig<Config>.Load(FileName);
 
 			// A loaded config whose library folder is missing fails right here, not at first use.
-			if (Directory.Exists(config.libraryPath))
-			{
-				new DirectoryInfo(config.libraryPath);
-			}
-			else
+			if (!Directory.Exists(config.libraryPath))
 			{
 				throw new ApplicationException(
 					string.Format(Resources.Message_101, FileName));
