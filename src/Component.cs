@@ -239,7 +239,7 @@ namespace Melradex.Software.Cad.ComponentManager
 						if (MelradexBendingTools != null)
 						{
 							MelradexBendingTools.Clear();
-							MelradexBendingTools.AddRange(GetMelradexBendingTools().ToArray());
+							MelradexBendingTools.AddRange(GetMelradexBendingTools());
 
 							if (MelradexBendingTools != null && MelradexBendingTools.Count > 0)
 							{
@@ -275,7 +275,7 @@ namespace Melradex.Software.Cad.ComponentManager
 						if (MelradexThicknesses != null)
 						{
 							MelradexThicknesses.Clear();
-							MelradexThicknesses.AddRange(GetMelradexThicknesses().ToArray());
+							MelradexThicknesses.AddRange(GetMelradexThicknesses());
 
 							if (MelradexThicknesses != null && MelradexThicknesses.Count > 0)
 							{
