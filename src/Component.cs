@@ -169,12 +169,12 @@ namespace Melradex.Software.Cad.ComponentManager
 							// A value's unit is replaced only when its type already matches; a
 							// length never turns into an angle, and unitless values stay as they
 							// are.
-							if (parameter.Value != null && parameter.Value.Unit.Type.Equals(_units.Length.Type))
+							if (parameter.Value.Unit.Type.Equals(_units.Length.Type))
 							{
 								parameter.Value.Unit = _units.Length;
 							}
 
-							if (parameter.Value != null && parameter.Value.Unit.Type.Equals(_units.Angle.Type))
+							if (parameter.Value.Unit.Type.Equals(_units.Angle.Type))
 							{
 								parameter.Value.Unit = _units.Angle;
 							}
@@ -241,7 +241,7 @@ namespace Melradex.Software.Cad.ComponentManager
 							MelradexBendingTools.Clear();
 							MelradexBendingTools.AddRange(GetMelradexBendingTools());
 
-							if (MelradexBendingTools != null && MelradexBendingTools.Count > 0)
+							if (MelradexBendingTools.Count > 0)
 							{
 								// Selecting the first tool goes through its setter, which in turn
 								// rebuilds the thickness list.
@@ -277,7 +277,7 @@ namespace Melradex.Software.Cad.ComponentManager
 							MelradexThicknesses.Clear();
 							MelradexThicknesses.AddRange(GetMelradexThicknesses());
 
-							if (MelradexThicknesses != null && MelradexThicknesses.Count > 0)
+							if (MelradexThicknesses.Count > 0)
 							{
 								// The first thickness is the fallback for when none matches the
 								// parameter's current value.
